@@ -42,12 +42,12 @@ namespace FileClassify
         { 
             try
             {
-                // A path that does not exist counts as occupied, so callers treat a missing file
-                // the same as a locked one and skip it.
-                if (!File.Exists(file)) return true;
-                // FileMode.Open with no access or share arguments asks for read/write access with
-                // no sharing, so the open fails while another process holds the file.
-                FileStream fs = new FileStream(file, FileMode.Open); 
+                // A path that does not exist is not occupied, so a destination not yet written
+                // can be written.
+                if (!File.Exists(file)) return false;
+                // Opened for reading only, so a read-only file is not occupied; the open fails
+                // while another stream holds the file without sharing it for reading.
+                FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read); 
                 fs.Close();
                 return false;
             }
