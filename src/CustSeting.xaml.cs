@@ -33,8 +33,9 @@ namespace FileClassify
             {
                 // Assumes LoadConf has already set Conf; the new folder is written to disk at
                 // once.
-                LibCache.Conf.SavePath = vistaFolderBrowserDialog.SelectedPath;
+                LibCache.Conf.PcWeChatPath = vistaFolderBrowserDialog.SelectedPath;
                 LibCache.SaveConf();
+                txt_pc_path.Text = LibCache.Conf.PcWeChatPath;
             }
         }
     }

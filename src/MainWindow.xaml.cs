@@ -1355,6 +1355,7 @@ namespace FileClassify
         {
             CustSeting cs = new CustSeting();
             cs.ShowDialog();
+            GetWechatUser();   //获取微信用户列表
         }
     }
 }
