@@ -77,8 +77,8 @@ namespace FileClassify
 
         List<string> rar_ext = new List<string>() { ".rar", ".zip", ".7z", ".tar", ".iso", ".cab", ".bz", ".dar", ".car" };
 
-        List<string> pic_ext = new List<string>() {".webp" , ".psd", ".bmp", ".pcx", ".Tif", ".gif", ".jpeg", ".tga", ".exif", ".fpx", ".svg", ".pSd", ".cdr", ".pcd", ".dxf"
-                                                   ,".ufo", ".epS", ".ai", ".png", ".hdri", ".raw", ".wmf", ".flic", ".emf", ".ico" ,".avif" ,".apng"};
+        List<string> pic_ext = new List<string>() {".webp" , ".psd", ".bmp", ".pcx", ".tif", ".gif", ".jpeg", ".jpg", ".tga", ".exif", ".fpx", ".svg", ".pSd", ".cdr", ".pcd", ".dxf"
+                                                   ,".ufo", ".eps", ".ai", ".png", ".hdri", ".raw", ".wmf", ".flic", ".emf", ".ico" ,".avif" ,".apng"};
 
         public MainWindow()
         {
