@@ -31,11 +31,11 @@ namespace LiveCharts.Wpf
             {
                 series = value;
                 Children.Clear();
-                foreach (var s in series ?? new SeriesCollection())
+                foreach (var s in series)
                 {
                     Children.Add(new TextBlock
                     {
-                        Text = s.Title + ": " + string.Join(", ", (s.Values ?? new object[0]).Cast<object>()),
+                        Text = s.Title + ": " + string.Join(", ", s.Values.Cast<object>()),
                         Margin = new Thickness(0, 2, 0, 2),
                         HorizontalAlignment = HorizontalAlignment.Center,
                     });
