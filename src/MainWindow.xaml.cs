@@ -165,8 +165,9 @@ namespace FileClassify
             if (!System.IO.Directory.Exists(LibCache.Conf.PcWeChatPath)) return;
 
             // A folder picked by hand may be the parent of "WeChat Files"; the suffix is added and
-            // saved so later paths are built the same way.
-            if (!LibCache.Conf.PcWeChatPath.ToLower().EndsWith("wechat files"))
+            // saved so later paths are built the same way. A folder without that subfolder is
+            // listed as it is.
+            if (!LibCache.Conf.PcWeChatPath.ToLower().EndsWith("wechat files") && System.IO.Directory.Exists(Path.Combine(LibCache.Conf.PcWeChatPath, "WeChat Files")))
             {
                 srcPath= Path.Combine(LibCache.Conf.PcWeChatPath,"WeChat Files") ;
                 LibCache.Conf.PcWeChatPath = srcPath ;
