@@ -31,8 +31,9 @@ namespace FileClassify
             bool? dir = vistaFolderBrowserDialog.ShowDialog();
             if (dir == true)
             {
-                // Assumes LoadConf has already set Conf; the new folder is written to disk at
+                // Conf is made here if startup left it null; the new folder is written to disk at
                 // once.
+                LibCache.Conf ??= new Config();
                 LibCache.Conf.PcWeChatPath = vistaFolderBrowserDialog.SelectedPath;
                 LibCache.SaveConf();
                 txt_pc_path.Text = LibCache.Conf.PcWeChatPath;

@@ -1074,6 +1074,7 @@ namespace FileClassify
             {
                 // A new chat folder is saved and the user list rebuilt at once, but no scan runs
                 // until refresh or start.
+                LibCache.Conf ??= new Config();
                 LibCache.Conf.PcWeChatPath  = dir.SelectedPath;
                 Notice.Show("微信目录更换成功！\n"+ LibCache.Conf.PcWeChatPath, "提示", 3, MessageBoxIcon.Success);
                 LibCache.SaveConf();
@@ -1091,6 +1092,7 @@ namespace FileClassify
             if (dir.ShowDialog() ==true) //点击了确定按钮
             {
                 // An empty path is stored if the dialog returns null.
+                LibCache.Conf ??= new Config();
                 LibCache.Conf.SavePath = dir.SelectedPath??"";
                 LibCache.SaveConf();
                 Notice.Show("保存目录更换成功！\n" + LibCache.Conf.SavePath, "提示", 3, MessageBoxIcon.Success);
