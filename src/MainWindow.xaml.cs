@@ -526,8 +526,8 @@ namespace FileClassify
                     {
                         device.Connect();
 
-                        // A missing folder resets the mode to PC; the category folders are still
-                        // prepared below.
+                        // A missing folder resets the mode to PC and ends the pass; leaving the
+                        // using block disconnects the device.
                         if (!device.DirectoryExists(mb_root_path))
                         {
                             is_mobile = false;
@@ -538,6 +538,7 @@ namespace FileClassify
                                 chk_type.IsChecked = false;
                                 Notice.Show("手机目录不存在,请选择文件传输模式", "无效目录", 3, MessageBoxIcon.Warning);
                             }));
+                            return;
                         }
 
                         // These locals hide the fields, so the badge click handlers keep the paths
