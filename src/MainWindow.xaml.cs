@@ -104,7 +104,7 @@ namespace FileClassify
                     {
                         //得到注册表中的地址
                         RegistryKey HKCU = Microsoft.Win32.Registry.CurrentUser;
-                        RegistryKey HSoftware = HKCU.CreateSubKey(@"SOFTWARE\Tencent\Wechat");
+                        using RegistryKey HSoftware = HKCU.CreateSubKey(@"SOFTWARE\Tencent\Wechat");
                         // FileSavePath holds either a folder or the marker "MyDocument:", which
                         // stands for the user's Documents folder.
                         string srcPath = HSoftware.GetValue("FileSavePath").ToString();
@@ -854,7 +854,7 @@ namespace FileClassify
             {
                 byte[] header = new byte[8];
                 byte result = 0x00;
-                using (var opening = new FileStream(file, FileMode.Open))
+                using (var opening = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
                     // Only the first eight bytes are needed, enough for every header test in
                     // CheckEnImageType, which reads up to index 7; a shorter file leaves the rest
