@@ -10,7 +10,6 @@ namespace FileClassify
     /// </summary>
     public class LogAdapter
     {
-        private static System.IO.StreamWriter sr; //创建写入流
         private static readonly object syncWorkObj = new object();
         private static readonly object syncErrorObj = new object();
         private static readonly object syncDebugObj = new object();
@@ -90,7 +89,7 @@ namespace FileClassify
                 logTxt = string.Format(" {0}|{1}|{2}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), ModuleName, logTxt);
                 // On .NET Core Encoding.Default is UTF-8.
                 Encoding code = Encoding.Default;
-                sr = new System.IO.StreamWriter(sURL, true, code);
+                System.IO.StreamWriter sr = new System.IO.StreamWriter(sURL, true, code); //创建写入流
                 sr.WriteLine(logTxt);
                 sr.Close();
             }
