@@ -21,9 +21,9 @@ namespace FileClassify
         {
             ///创建一个MD5CryptoServiceProvider对象
             ///也就是MD5码
-            MD5 provide = new MD5CryptoServiceProvider();
+            using MD5 provide = new MD5CryptoServiceProvider();
             ///创建一个文件流对象，以只读方式打开文件
-            FileStream fs= new FileStream(fileName,FileMode.Open, FileAccess.Read);
+            using FileStream fs= new FileStream(fileName,FileMode.Open, FileAccess.Read);
 
             //将文件转化为二进制流
             byte[] bytemd5 = provide.ComputeHash(fs);
@@ -106,7 +106,7 @@ namespace FileClassify
             try
             {
                 var devices = MediaDevice.GetDevices().ToList(); 
-                var device = devices.FirstOrDefault(t => t.Manufacturer == "Xiaomi");
+                using var device = devices.FirstOrDefault(t => t.Manufacturer == "Xiaomi");
 
                 {
                     {
