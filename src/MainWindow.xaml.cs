@@ -484,7 +484,7 @@ namespace FileClassify
                     // close it.
                     pHandler.Close();
                     string et =isCount? "扫描":"整理";
-                    Notice.Show(string.Format("文件{0}完成，共个{1}文件。",et, totle_file), et+"完成", 3, MessageBoxIcon.Success);
+                    Notice.Show(string.Format("文件{0}完成，共{1}个文件。",et, totle_file), et+"完成", 3, MessageBoxIcon.Success);
                 }));
             }
             catch (Exception ex)
@@ -678,7 +678,7 @@ namespace FileClassify
 
                             pHandler.Close();
                             string et =isCount? "扫描":"整理";
-                            Notice.Show(string.Format("文件{0}完成，共个{1}文件。",et, totle_file), et + "完成", 3, MessageBoxIcon.Success);
+                            Notice.Show(string.Format("文件{0}完成，共{1}个文件。",et, totle_file), et + "完成", 3, MessageBoxIcon.Success);
                         }));
 
                         // Disconnects before the using block disposes the device.
