@@ -193,10 +193,10 @@ namespace FileClassify
 
         /// <summary>
         /// With isCount true, only counts and shows totals; with isCount false, files are copied
-        /// when isCpoy is true and moved when it is false. Runs on a worker thread, so every UI
+        /// when isCopy is true and moved when it is false. Runs on a worker thread, so every UI
         /// change goes through the Dispatcher.
         /// </summary>
-        private void DutyPcFiles(bool isCount = true, bool isCpoy = true)
+        private void DutyPcFiles(bool isCount = true, bool isCopy = true)
         {
             try
             {
@@ -311,7 +311,7 @@ namespace FileClassify
                                         // seventh document "a.pdf" becomes "00007_a.pdf"; past
                                         // 99999 the number simply grows wider.
                                         string fp = System.IO.Path.Combine(desPath, string.Format("{0:D5}_{1}", ex_index, src_fileName));
-                                        if (isCpoy)
+                                        if (isCopy)
                                         {
                                             // File.Copy with overwrite fails on a read-only
                                             // destination, so that flag is cleared first.
@@ -386,7 +386,7 @@ namespace FileClassify
                                         {
                                             if (!System.IO.Directory.Exists(pic_path)) System.IO.Directory.CreateDirectory(pic_path);
 
-                                            if (isCpoy)
+                                            if (isCopy)
                                             {
                                                 // The whole file is read into memory and decoded in
                                                 // place before writing.
@@ -500,10 +500,10 @@ namespace FileClassify
 
 
         /// <summary>
-        /// Phone counterpart of DutyPcFiles with the same isCount and isCpoy meaning; files are
+        /// Phone counterpart of DutyPcFiles with the same isCount and isCopy meaning; files are
         /// downloaded over MTP instead of copied on disk.
         /// </summary>
-        private void DutyMbFiles(bool isCount = true, bool isCpoy = true)
+        private void DutyMbFiles(bool isCount = true, bool isCopy = true)
         {
             try
             {
@@ -636,7 +636,7 @@ namespace FileClassify
                                         device.DownloadFile(f, fp);
 
                                         //移动
-                                        if(!isCpoy)
+                                        if(!isCopy)
                                             device.DeleteFile(f);
                                     }
                                     else
