@@ -34,7 +34,7 @@ namespace FileClassify
         /// filled by GetWechatUser.
         /// </summary>
         List<String> wechat_users = new List<string>(); //获取的wechat目录下的所有用户目录
-        long totle_file = 0L;  //文件总数
+        long total_file = 0L;  //文件总数
         /// <summary>
         /// Chooses which scanner the start and refresh buttons run; it is set from the worker
         /// thread in chk_type_Click.
@@ -202,7 +202,7 @@ namespace FileClassify
             {
                 // Counters start at zero on every pass, so the numbered prefixes restart and a
                 // later pass writes over files from an earlier one.
-                totle_file = 0L ; //总文件数量
+                total_file = 0L ; //总文件数量
                 int pro_num = 0, doc_num = 0, pic_num = 0, media_num = 0, rar_num = 0, oth_num = 0;
 
                 // The six category folders are rebuilt from SavePath on each pass, so a changed
@@ -239,7 +239,7 @@ namespace FileClassify
                         {
                             if (System.IO.File.Exists(f))
                             {
-                                totle_file++;
+                                total_file++;
 
                                 string src_fileName = System.IO.Path.GetFileName(f);
 
@@ -367,7 +367,7 @@ namespace FileClassify
                             {
                                 if (System.IO.File.Exists(f))
                                 {
-                                    totle_file++;
+                                    total_file++;
                                     // Decoded images share pic_num with ordinary pictures, so
                                     // their prefixes continue the same numbering.
                                     pic_num++;
@@ -484,7 +484,7 @@ namespace FileClassify
                     // close it.
                     pHandler.Close();
                     string et =isCount? "扫描":"整理";
-                    Notice.Show(string.Format("文件{0}完成，共{1}个文件。",et, totle_file), et+"完成", 3, MessageBoxIcon.Success);
+                    Notice.Show(string.Format("文件{0}完成，共{1}个文件。",et, total_file), et+"完成", 3, MessageBoxIcon.Success);
                 }));
             }
             catch (Exception ex)
@@ -507,7 +507,7 @@ namespace FileClassify
         {
             try
             {
-                totle_file = 0L; //总文件数量
+                total_file = 0L; //总文件数量
                 int pro_num = 0, doc_num = 0, pic_num = 0, media_num = 0, rar_num = 0, oth_num = 0;
 
                 // A fresh device list is taken each run, and the phone is found again by
@@ -566,7 +566,7 @@ namespace FileClassify
                         {
                             if (device.FileExists(f))
                             {
-                                totle_file++;
+                                total_file++;
 
                                 string src_fileName = System.IO.Path.GetFileName(f);
 
@@ -678,7 +678,7 @@ namespace FileClassify
 
                             pHandler.Close();
                             string et =isCount? "扫描":"整理";
-                            Notice.Show(string.Format("文件{0}完成，共{1}个文件。",et, totle_file), et + "完成", 3, MessageBoxIcon.Success);
+                            Notice.Show(string.Format("文件{0}完成，共{1}个文件。",et, total_file), et + "完成", 3, MessageBoxIcon.Success);
                         }));
 
                         // Disconnects before the using block disposes the device.
