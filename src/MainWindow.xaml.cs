@@ -772,14 +772,14 @@ namespace FileClassify
                         }));
 
 
-                    foreach(var md5 in rep_file)
+                    foreach(var rep_group in rep_file)
                     {
                         // Skip(1) keeps the first file of each group where it is.
-                        List<MyFileInfo> filess = files.Where(s=>s.Md5==md5.Item2).Skip(1).ToList();
+                        List<MyFileInfo> extra_files = files.Where(s=>s.Md5==rep_group.Item2).Skip(1).ToList();
                         string rep_dir = p + @"\重复文件";
                         if (!System.IO.Directory.Exists(rep_dir)) System.IO.Directory.CreateDirectory(rep_dir);
 
-                        filess.ForEach(s =>
+                        extra_files.ForEach(s =>
                         {
                             total_rep++;
                             Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
