@@ -512,7 +512,7 @@ namespace FileClassify
 
                 // A fresh device list is taken each run, and the phone is found again by
                 // manufacturer name.
-                using (var device = (MediaDevice.GetDevices() as List<MediaDevice>).FirstOrDefault(t => t.Manufacturer == sel_phone))
+                using (var device = MediaDevice.GetDevices().FirstOrDefault(t => t.Manufacturer == sel_phone))
                 {
                     if (device == null)
                     {
