@@ -1069,7 +1069,7 @@ namespace FileClassify
         /// </summary>
         private void btn_set_Click(object sender, RoutedEventArgs e)
         {
-            VistaFolderBrowserDialog dir = new VistaFolderBrowserDialog(); //初始化一个文件夹的对话框（使用Ookiii Dlalog）
+            VistaFolderBrowserDialog dir = new VistaFolderBrowserDialog(); //初始化一个文件夹的对话框（使用Ookii.Dialogs）
             dir.Multiselect = false; //设置成单选文件夹
             if (dir.ShowDialog() == true) //点击了确定按钮
             {
@@ -1088,7 +1088,7 @@ namespace FileClassify
         /// </summary>
         private void btn_dst_Click(object sender, RoutedEventArgs e)
         {
-            VistaFolderBrowserDialog dir = new VistaFolderBrowserDialog(); //初始化一个文件夹的对话框（使用Ookiii Dlalog）
+            VistaFolderBrowserDialog dir = new VistaFolderBrowserDialog(); //初始化一个文件夹的对话框（使用Ookii.Dialogs）
             dir.Multiselect = false; //设置成单选文件夹
             if (dir.ShowDialog() ==true) //点击了确定按钮
             {
