@@ -854,19 +854,19 @@ namespace FileClassify
             {
                 byte[] header = new byte[8];
                 byte result = 0x00;
-                using (var opening = new FileStream(file, FileMode.Open, FileAccess.Read))
+                using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read))
                 {
                     // Only the first eight bytes are needed, enough for every header test in
                     // CheckEnImageType, which reads up to index 7; a shorter file leaves the rest
                     // zero.
-                    opening.Read(header, 0, 8);
+                    stream.Read(header, 0, header.Length);
                 }
 
                 // Tries keys 0x01 through 0xFE; the loop stops before byte.MaxValue, and 0x00 is
                 // kept as the "no key found" result.
                 for (byte key = 0x01; key < byte.MaxValue; key++)
                 {
-                    byte[] newByte = new byte[8];
+                    byte[] newByte = new byte[header.Length];
                     // DeImageFile changes its array in place, so each key is tried on a fresh copy
                     // of the eight header bytes; reusing the header would stack the XORs from
                     // earlier keys.
