@@ -103,11 +103,10 @@ namespace FileClassify
                     if (key != null)
                     {
                         //得到注册表中的地址
-                        RegistryKey HKCU = Microsoft.Win32.Registry.CurrentUser;
-                        using RegistryKey HSoftware = HKCU.CreateSubKey(@"SOFTWARE\Tencent\Wechat");
+                        using RegistryKey wechatKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Tencent\Wechat");
                         // FileSavePath holds either a folder or the marker "MyDocument:", which
                         // stands for the user's Documents folder.
-                        string srcPath = HSoftware.GetValue("FileSavePath").ToString();
+                        string srcPath = wechatKey.GetValue("FileSavePath").ToString();
 
                         if (srcPath.ToLower() == "mydocument:")
                         {                         
