@@ -157,7 +157,7 @@ namespace FileClassify
             // The list is cleared on every call, so a changed chat directory never keeps users
             // from the old one.
             if (wechat_users == null) wechat_users = new List<string>(); 
-            wechat_users?.Clear();
+            wechat_users.Clear();
 
            string srcPath = LibCache.Conf.PcWeChatPath;
 
