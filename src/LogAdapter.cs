@@ -84,14 +84,13 @@ namespace FileClassify
             try
             {
                 // One file per day, for example 20240105.log; later lines that day are appended.
-                string sURL = pathName + DateTime.Now.ToString("yyyyMMdd") + ".log";
+                string logFile = pathName + DateTime.Now.ToString("yyyyMMdd") + ".log";
                 ClearFile(pathName);
                 logTxt = string.Format(" {0}|{1}|{2}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"), ModuleName, logTxt);
                 // On .NET Core Encoding.Default is UTF-8.
-                Encoding code = Encoding.Default;
-                System.IO.StreamWriter sr = new System.IO.StreamWriter(sURL, true, code); //创建写入流
-                sr.WriteLine(logTxt);
-                sr.Close();
+                System.IO.StreamWriter sw = new System.IO.StreamWriter(logFile, true, Encoding.Default); //创建写入流
+                sw.WriteLine(logTxt);
+                sw.Close();
             }
             catch { }
         }
