@@ -21,19 +21,17 @@ namespace FileClassify
         {
             ///创建一个MD5CryptoServiceProvider对象
             ///也就是MD5码
-            using MD5 provide = new MD5CryptoServiceProvider();
+            using MD5 provider = new MD5CryptoServiceProvider();
             ///创建一个文件流对象，以只读方式打开文件
             using FileStream fs= new FileStream(fileName,FileMode.Open, FileAccess.Read);
 
             //将文件转化为二进制流
-            byte[] bytemd5 = provide.ComputeHash(fs);
+            byte[] bytemd5 = provider.ComputeHash(fs);
             //给文件流编码
             string md5 = BitConverter.ToString(bytemd5);
             // BitConverter gives pairs joined by dashes, e.g. "0A-1B-..."; removing them leaves
             // the 32 upper-case hex characters used as the grouping key in ClearRepeat.
             md5 = md5.Replace("-","");
-            //关闭流
-            fs.Close();
             //返回结果
             return md5;
         }
