@@ -28,8 +28,7 @@ namespace FileClassify
             vistaFolderBrowserDialog.Multiselect = false;
             // ShowDialog returns null or false on cancel; only an explicit true changes the
             // config.
-            bool? dir = vistaFolderBrowserDialog.ShowDialog();
-            if (dir == true)
+            if (vistaFolderBrowserDialog.ShowDialog() == true)
             {
                 // Conf is made here if startup left it null; the new folder is written to disk at
                 // once.
