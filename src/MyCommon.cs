@@ -108,8 +108,7 @@ namespace FileClassify
 
                 {
                     {
-                        // Connect only succeeds once the phone is unlocked, as the existing note
-                        // says.
+                        // Connect only succeeds once the phone is unlocked.
                         device.Connect(); //手机解锁才可以连接 
 
                         if (!device.DirectoryExists("/storage/emulated/0/Android/data/"))
